@@ -7,6 +7,7 @@ using Clients.MtsPremium.Interfaces;
 using Clients.MtsPremium.Models;
 using Clients.SailPlay.Clients;
 using Clients.SailPlay.Interfaces;
+using LazyCache;
 using Ninject.Modules;
 using Plugin.SailPlay.App.Helpers;
 using Plugin.SailPlay.App.Helpers.Config;

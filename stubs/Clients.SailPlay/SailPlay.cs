@@ -1,0 +1,146 @@
+// Replacement for the Clients.SailPlay library (not served by NuGet) and the SailPlay service behind it:
+// the service's work is done in memory, in SailPlayService.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using Clients.SailPlay.Enums;
+using Clients.SailPlay.Interfaces;
+using Clients.SailPlay.Models;
+using Clients.SailPlay.Params;
+using Clients.SailPlay.ResponceContent;
+using RestSharp;
+
+namespace Clients.SailPlay
+{
+    /// <summary>The SailPlay service, in memory.</summary>
+    public static class SailPlayService
+    {
+        /// <summary>Purchases by purchase id.</summary>
+        public static ConcurrentDictionary<string, Purchase> Purchases { get; } = new ConcurrentDictionary<string, Purchase>();
+    }
+}
+
+namespace Clients.SailPlay.Models
+{
+    public class SailPlayConfig
+    {
+        public string Server { get; set; }
+        public int StoreDepartmentId { get; set; }
+        public int StoreDepartmentKey { get; set; }
+        public int PinCode { get; set; }
+    }
+
+    public class CartItem
+    {
+        public string Sku { get; set; }
+        public decimal Price { get; set; }
+        public decimal Quantity { get; set; }
+    }
+
+    public class Purchase
+    {
+        public string PurchaseId { get; set; }
+        public string Phone { get; set; }
+        public ulong? CalculationId { get; set; }
+        public IReadOnlyList<CartItem> Cart { get; set; }
+        public IReadOnlyList<string> Promocodes { get; set; }
+        public decimal PaidAmount { get; set; }
+        public object Attributes { get; set; }
+    }
+}
+
+namespace Clients.SailPlay.Params
+{
+    public enum CreatePurchaseParam { PurchaseId, IsCheckPaymentOff, CalculationId, PurchaseAttributes, Promocodes, PaidAmount, Cart }
+
+    public enum UserIdParam { Phone }
+}
+
+namespace Clients.SailPlay.Enums
+{
+    public enum ResponceStatus { Ok, Error }
+}
+
+namespace Clients.SailPlay.ResponceContent
+{
+    public class PurchaseResponceContent
+    {
+        public ResponceStatus Status { get; set; }
+    }
+
+    public class DeletedPurchaseResponceContent
+    {
+        public ResponceStatus Status { get; set; }
+    }
+}
+
+namespace Clients.SailPlay.Interfaces
+{
+    public interface IUserClient { }
+
+    public interface ISenderClient { }
+
+    public interface IPromocodeClient { }
+
+    public interface IPurchaseClient
+    {
+        RestResponse<PurchaseResponceContent> CreatePurchase(Dictionary<CreatePurchaseParam, object> purchaseParams,
+            params KeyValuePair<UserIdParam, object>[] userIds);
+
+        RestResponse<DeletedPurchaseResponceContent> DeletePurchase(string purchaseId);
+    }
+}
+
+namespace Clients.SailPlay.Clients
+{
+    public class UserClient : IUserClient
+    {
+        public UserClient(SailPlayConfig config) { }
+    }
+
+    public class SenderClient : ISenderClient
+    {
+        public SenderClient(SailPlayConfig config) { }
+    }
+
+    public class PromocodeClient : IPromocodeClient
+    {
+        public PromocodeClient(SailPlayConfig config) { }
+    }
+
+    public class PurchaseClient : IPurchaseClient
+    {
+        public PurchaseClient(SailPlayConfig config) { }
+
+        public RestResponse<PurchaseResponceContent> CreatePurchase(Dictionary<CreatePurchaseParam, object> purchaseParams,
+            params KeyValuePair<UserIdParam, object>[] userIds)
+        {
+            purchaseParams.TryGetValue(CreatePurchaseParam.Cart, out var cart);
+            purchaseParams.TryGetValue(CreatePurchaseParam.Promocodes, out var promocodes);
+            purchaseParams.TryGetValue(CreatePurchaseParam.PaidAmount, out var paidAmount);
+            purchaseParams.TryGetValue(CreatePurchaseParam.CalculationId, out var calculationId);
+            purchaseParams.TryGetValue(CreatePurchaseParam.PurchaseAttributes, out var attributes);
+
+            var purchase = new Purchase
+            {
+                PurchaseId = (string)purchaseParams[CreatePurchaseParam.PurchaseId],
+                Phone = userIds.Where(id => id.Key == UserIdParam.Phone).Select(id => id.Value as string).FirstOrDefault(),
+                CalculationId = calculationId as ulong?,
+                Cart = (cart as IEnumerable<CartItem>)?.ToList() ?? new List<CartItem>(),
+                Promocodes = (promocodes as IEnumerable<string>)?.Where(code => !string.IsNullOrEmpty(code)).ToList() ?? new List<string>(),
+                PaidAmount = Convert.ToDecimal(paidAmount ?? 0),
+                Attributes = attributes
+            };
+
+            var status = SailPlayService.Purchases.TryAdd(purchase.PurchaseId, purchase) ? ResponceStatus.Ok : ResponceStatus.Error;
+            return RestResponses.Of(new PurchaseResponceContent { Status = status });
+        }
+
+        public RestResponse<DeletedPurchaseResponceContent> DeletePurchase(string purchaseId)
+        {
+            var status = SailPlayService.Purchases.TryRemove(purchaseId, out _) ? ResponceStatus.Ok : ResponceStatus.Error;
+            return RestResponses.Of(new DeletedPurchaseResponceContent { Status = status });
+        }
+    }
+}

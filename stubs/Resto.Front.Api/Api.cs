@@ -1,0 +1,118 @@
+// Stand-in for the iikoFront plug-in API (Resto.Front.Api, not served by NuGet): only the members this plug-in calls.
+using System;
+using System.Collections.Generic;
+using Resto.Front.Api.Data.Assortment;
+using Resto.Front.Api.Data.Orders;
+using Resto.Front.Api.Data.Organization;
+using Resto.Front.Api.Data.Security;
+
+namespace Resto.Front.Api
+{
+    /// <summary>What iikoFront hands to a loaded plug-in; set by the host.</summary>
+    public static class PluginContext
+    {
+        public static ILog Log { get; internal set; }
+        public static IOperationService Operations { get; internal set; }
+        public static INotificationService Notifications { get; internal set; }
+        public static IPluginIntegrationService Integration { get; internal set; }
+        public static IServiceProvider Services { get; internal set; }
+    }
+
+    public interface IFrontPlugin : IDisposable { }
+
+    public interface ILog
+    {
+        void Error(string message);
+        void Error(string message, Exception exception);
+        void Info(string message);
+        void Warn(string message);
+    }
+
+    public interface IOperationService
+    {
+        ITerminal GetHostTerminal();
+        IRestaurant GetHostRestaurant();
+        ICredentials AuthenticateByPin(string pin);
+        IOrder GetOrderById(Guid orderId);
+        void AddOrderExternalData(string key, string value, IOrder order, ICredentials credentials);
+        string TryGetOrderExternalDataByKey(IOrder order, string key);
+    }
+
+    public interface INotificationService
+    {
+        /// <summary>Raised after each change of an order.</summary>
+        IObservable<IOrder> OrderChanged { get; }
+    }
+
+    public interface IPluginIntegrationService { }
+}
+
+namespace Resto.Front.Api.Attributes
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class PluginLicenseModuleIdAttribute : Attribute
+    {
+        public PluginLicenseModuleIdAttribute(int moduleId) => ModuleId = moduleId;
+
+        public int ModuleId { get; }
+    }
+}
+
+namespace Resto.Front.Api.Exceptions
+{
+    public class EntityNotFoundException : Exception
+    {
+        public EntityNotFoundException(string message) : base(message) { }
+    }
+}
+
+namespace Resto.Front.Api.Data.Security
+{
+    public interface ICredentials { }
+}
+
+namespace Resto.Front.Api.Data.Organization
+{
+    public interface ITerminal
+    {
+        Guid Id { get; }
+        string Name { get; }
+    }
+
+    public interface IRestaurant
+    {
+        string Name { get; }
+        string DepartmentCode { get; }
+    }
+}
+
+namespace Resto.Front.Api.Data.Assortment
+{
+    public interface IProduct
+    {
+        Guid Id { get; }
+        string Name { get; }
+        decimal Price { get; }
+    }
+}
+
+namespace Resto.Front.Api.Data.Orders
+{
+    public enum OrderStatus { New, Closed, Deleted }
+
+    public interface IOrder
+    {
+        Guid Id { get; }
+        int Number { get; }
+        OrderStatus Status { get; }
+        DateTime? CloseTime { get; }
+        IReadOnlyList<IOrderProductItem> Items { get; }
+    }
+
+    public interface IOrderProductItem
+    {
+        IProduct Product { get; }
+        decimal Amount { get; }
+        decimal Price { get; }
+    }
+}
