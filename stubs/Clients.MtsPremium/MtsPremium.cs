@@ -15,12 +15,23 @@ namespace Clients.MtsPremium
     {
         /// <summary>History items by premium client id.</summary>
         public static ConcurrentDictionary<Guid, List<HistoryItem>> History { get; } = new ConcurrentDictionary<Guid, List<HistoryItem>>();
+
+        /// <summary>The bonus links handed out to premium clients, from MtsPremiumData.json.</summary>
+        public static List<PremiumClientContent> BonusLinks { get; } = RestResponses.LoadData<List<PremiumClientContent>>("Clients.MtsPremium/MtsPremiumData.json");
     }
 }
 
 namespace Clients.MtsPremium.Models
 {
     public class Preference { }
+
+    /// <summary>A premium client, found by the bonus link handed out to it.</summary>
+    public class PremiumClientContent
+    {
+        public string BonusLink { get; set; }
+        public Guid ClientId { get; set; }
+        public Enum.PremiumStatus Status { get; set; }
+    }
 
     public class HistoryItem
     {
@@ -46,6 +57,8 @@ namespace Clients.MtsPremium.Interfaces
     public interface IPremiumClient
     {
         RestResponse SetHistoryItem(Guid clientId, string locationId, Guid orderId, DateTime closeTime, Preference[] preferences);
+
+        RestResponse<PremiumClientContent> GetClientByBonusLink(string bonusLink);
     }
 }
 
@@ -62,6 +75,12 @@ namespace Clients.MtsPremium.Clients
                 history.Add(new HistoryItem { LocationId = locationId, OrderId = orderId, CloseTime = closeTime, Preferences = preferences });
 
             return RestResponses.Of<object>(null);
+        }
+
+        public RestResponse<PremiumClientContent> GetClientByBonusLink(string bonusLink)
+        {
+            var client = PremiumService.BonusLinks.Find(item => item.BonusLink == bonusLink);
+            return RestResponses.Of(client, client is null ? System.Net.HttpStatusCode.NotFound : System.Net.HttpStatusCode.OK);
         }
     }
 }

@@ -18,6 +18,12 @@ namespace Clients.SailPlay
     {
         /// <summary>Purchases by purchase id.</summary>
         public static ConcurrentDictionary<string, Purchase> Purchases { get; } = new ConcurrentDictionary<string, Purchase>();
+
+        /// <summary>The service's data, from SailPlayData.json.</summary>
+        public static SailPlayData Data { get; } = RestResponses.LoadData<SailPlayData>("Clients.SailPlay/SailPlayData.json");
+
+        internal static string GetPhone(KeyValuePair<UserIdParam, object>[] userIds) =>
+            userIds.Where(id => id.Key == UserIdParam.Phone).Select(id => id.Value as string).FirstOrDefault();
     }
 }
 
@@ -36,6 +42,19 @@ namespace Clients.SailPlay.Models
         public string Sku { get; set; }
         public decimal Price { get; set; }
         public decimal Quantity { get; set; }
+    }
+
+    public class SailPlayData
+    {
+        public List<Promocode> Promocodes { get; set; } = new List<Promocode>();
+    }
+
+    public class Promocode
+    {
+        public string Code { get; set; }
+        public bool IsActive { get; set; }
+        /// <summary>The guest the code is given to; null for every guest.</summary>
+        public string Phone { get; set; }
     }
 
     public class Purchase
@@ -69,6 +88,12 @@ namespace Clients.SailPlay.ResponceContent
         public ResponceStatus Status { get; set; }
     }
 
+    public class PromocodeResponceContent
+    {
+        public ResponceStatus Status { get; set; }
+        public bool IsActive { get; set; }
+    }
+
     public class DeletedPurchaseResponceContent
     {
         public ResponceStatus Status { get; set; }
@@ -81,7 +106,11 @@ namespace Clients.SailPlay.Interfaces
 
     public interface ISenderClient { }
 
-    public interface IPromocodeClient { }
+    public interface IPromocodeClient
+    {
+        /// <summary>Whether a promocode is active, for the guest where one is given.</summary>
+        RestResponse<PromocodeResponceContent> GetPromocodeInfo(string promocode, params KeyValuePair<UserIdParam, object>[] userIds);
+    }
 
     public interface IPurchaseClient
     {
@@ -107,6 +136,20 @@ namespace Clients.SailPlay.Clients
     public class PromocodeClient : IPromocodeClient
     {
         public PromocodeClient(SailPlayConfig config) { }
+
+        public RestResponse<PromocodeResponceContent> GetPromocodeInfo(string promocode, params KeyValuePair<UserIdParam, object>[] userIds)
+        {
+            var code = SailPlayService.Data.Promocodes.FirstOrDefault(item => item.Code == promocode);
+            if (code is null)
+                return RestResponses.Of(new PromocodeResponceContent { Status = ResponceStatus.Error });
+
+            var phone = SailPlayService.GetPhone(userIds);
+            return RestResponses.Of(new PromocodeResponceContent
+            {
+                Status = ResponceStatus.Ok,
+                IsActive = code.IsActive && (code.Phone is null || phone is null || code.Phone == phone)
+            });
+        }
     }
 
     public class PurchaseClient : IPurchaseClient
@@ -125,7 +168,7 @@ namespace Clients.SailPlay.Clients
             var purchase = new Purchase
             {
                 PurchaseId = (string)purchaseParams[CreatePurchaseParam.PurchaseId],
-                Phone = userIds.Where(id => id.Key == UserIdParam.Phone).Select(id => id.Value as string).FirstOrDefault(),
+                Phone = SailPlayService.GetPhone(userIds),
                 CalculationId = calculationId as ulong?,
                 Cart = (cart as IEnumerable<CartItem>)?.ToList() ?? new List<CartItem>(),
                 Promocodes = (promocodes as IEnumerable<string>)?.Where(code => !string.IsNullOrEmpty(code)).ToList() ?? new List<string>(),

@@ -5,6 +5,7 @@ using Resto.Front.Api.Data.Assortment;
 using Resto.Front.Api.Data.Orders;
 using Resto.Front.Api.Data.Organization;
 using Resto.Front.Api.Data.Security;
+using Resto.Front.Api.UI;
 
 namespace Resto.Front.Api
 {
@@ -34,6 +35,8 @@ namespace Resto.Front.Api
         IRestaurant GetHostRestaurant();
         ICredentials AuthenticateByPin(string pin);
         IOrder GetOrderById(Guid orderId);
+        IProduct GetProductById(Guid productId);
+        IProductGroup GetProductGroupById(Guid productGroupId);
         void AddOrderExternalData(string key, string value, IOrder order, ICredentials credentials);
         string TryGetOrderExternalDataByKey(IOrder order, string key);
     }
@@ -42,9 +45,19 @@ namespace Resto.Front.Api
     {
         /// <summary>Raised after each change of an order.</summary>
         IObservable<IOrder> OrderChanged { get; }
+
+        /// <summary>Raised for each barcode that the terminal's scanner reads.</summary>
+        IObservable<string> BarcodeScanned { get; }
     }
 
-    public interface IPluginIntegrationService { }
+    public interface IPluginIntegrationService
+    {
+        /// <summary>Adds a button to the order edit screen; disposing the result removes it.</summary>
+        IDisposable AddButtonOnOrderEditScreen(string caption, Action<(IOrder order, IOperationService os, IViewManager vm)> callback);
+
+        /// <summary>Adds a button to the plug-ins menu; disposing the result removes it.</summary>
+        IDisposable AddButtonToPluginsMenu(string caption, Action<IViewManager> callback);
+    }
 }
 
 namespace Resto.Front.Api.Attributes
@@ -93,6 +106,51 @@ namespace Resto.Front.Api.Data.Assortment
         Guid Id { get; }
         string Name { get; }
         decimal Price { get; }
+    }
+
+    public interface IProductGroup
+    {
+        Guid Id { get; }
+        string Name { get; }
+    }
+
+    /// <summary>A group of modifiers of a product: how many of the group's items may be chosen.</summary>
+    public interface IGroupModifier
+    {
+        IProductGroup ProductGroup { get; }
+        int MinimumAmount { get; }
+        int MaximumAmount { get; }
+        IReadOnlyList<IChildModifier> Items { get; }
+    }
+
+    public interface IChildModifier
+    {
+        IProduct Product { get; }
+        int DefaultAmount { get; }
+        int MaximumAmount { get; }
+    }
+}
+
+namespace Resto.Front.Api.UI
+{
+    public interface IViewManager
+    {
+        /// <summary>Shows the terminal's on-screen keyboard; the text typed, or null when cancelled.</summary>
+        string ShowKeyboard(string title, string initialText, int maxLength);
+    }
+}
+
+namespace Resto.Front.Api.Editors.Stubs
+{
+    /// <summary>A product item added to an order in an edit session.</summary>
+    public interface INewOrderProductItemStub { }
+}
+
+namespace Resto.Front.Api.Editors
+{
+    public interface IEditSession
+    {
+        void AddOrderModifierItem(int amount, IProduct modifier, IProductGroup productGroup, IOrder order, Stubs.INewOrderProductItemStub productItem);
     }
 }
 

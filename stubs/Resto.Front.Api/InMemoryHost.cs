@@ -4,6 +4,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reactive.Disposables;
 using System.Reactive.Subjects;
 using System.Reflection;
 using Resto.Front.Api.Attributes;
@@ -12,15 +13,21 @@ using Resto.Front.Api.Data.Orders;
 using Resto.Front.Api.Data.Organization;
 using Resto.Front.Api.Data.Security;
 using Resto.Front.Api.Exceptions;
+using Resto.Front.Api.UI;
 
 namespace Resto.Front.Api
 {
     public sealed class InMemoryHost : IOperationService, INotificationService, IPluginIntegrationService, IServiceProvider,
-        ITerminal, IRestaurant, ICredentials
+        ITerminal, IRestaurant, ICredentials, IViewManager
     {
         private readonly ConcurrentDictionary<Guid, Order> _orders = new ConcurrentDictionary<Guid, Order>();
         private readonly ConcurrentDictionary<(Guid, string), string> _externalData = new ConcurrentDictionary<(Guid, string), string>();
+        private readonly ConcurrentDictionary<Guid, IProduct> _products = new ConcurrentDictionary<Guid, IProduct>();
+        private readonly ConcurrentDictionary<Guid, IProductGroup> _productGroups = new ConcurrentDictionary<Guid, IProductGroup>();
+        private readonly ConcurrentDictionary<string, Action<IOrder>> _orderEditScreenButtons = new ConcurrentDictionary<string, Action<IOrder>>();
+        private readonly ConcurrentDictionary<string, Action> _pluginsMenuButtons = new ConcurrentDictionary<string, Action>();
         private readonly Subject<IOrder> _orderChanged = new Subject<IOrder>();
+        private readonly Subject<string> _barcodeScanned = new Subject<string>();
         private int _lastOrderNumber;
 
         public InMemoryHost()
@@ -66,7 +73,17 @@ namespace Resto.Front.Api
             return Changed(order);
         }
 
-        public IProduct CreateProduct(string name, decimal price) => new Product { Id = Guid.NewGuid(), Name = name, Price = price };
+        public IProduct CreateProduct(string name, decimal price)
+        {
+            var product = new Product { Id = Guid.NewGuid(), Name = name, Price = price };
+            return _products[product.Id] = product;
+        }
+
+        public IProductGroup CreateProductGroup(string name)
+        {
+            var group = new ProductGroup { Id = Guid.NewGuid(), Name = name };
+            return _productGroups[group.Id] = group;
+        }
 
         public IOrder AddProductItem(IOrder order, IProduct product, decimal amount)
         {
@@ -100,6 +117,35 @@ namespace Resto.Front.Api
 
         #endregion
 
+        #region Buttons, scanner
+
+        public IReadOnlyCollection<string> OrderEditScreenButtons => _orderEditScreenButtons.Keys.ToList();
+
+        public IReadOnlyCollection<string> PluginsMenuButtons => _pluginsMenuButtons.Keys.ToList();
+
+        public void PressOrderEditScreenButton(string caption, IOrder order) => _orderEditScreenButtons[caption](order);
+
+        public void PressPluginsMenuButton(string caption) => _pluginsMenuButtons[caption]();
+
+        public void ScanBarcode(string barcode) => _barcodeScanned.OnNext(barcode);
+
+        public IDisposable AddButtonOnOrderEditScreen(string caption, Action<(IOrder order, IOperationService os, IViewManager vm)> callback)
+        {
+            _orderEditScreenButtons[caption] = order => callback((order, this, this));
+            return Disposable.Create(() => _orderEditScreenButtons.TryRemove(caption, out _));
+        }
+
+        public IDisposable AddButtonToPluginsMenu(string caption, Action<IViewManager> callback)
+        {
+            _pluginsMenuButtons[caption] = () => callback(this);
+            return Disposable.Create(() => _pluginsMenuButtons.TryRemove(caption, out _));
+        }
+
+        /// <summary>The on-screen keyboard: nothing is typed, the initial text comes back.</summary>
+        public string ShowKeyboard(string title, string initialText, int maxLength) => initialText;
+
+        #endregion
+
         #region IOperationService, INotificationService
 
         public ITerminal GetHostTerminal() => this;
@@ -110,6 +156,12 @@ namespace Resto.Front.Api
 
         public IOrder GetOrderById(Guid orderId) => Find(orderId);
 
+        public IProduct GetProductById(Guid productId) =>
+            _products.TryGetValue(productId, out var product) ? product : throw new EntityNotFoundException($"Product {productId} not found.");
+
+        public IProductGroup GetProductGroupById(Guid productGroupId) =>
+            _productGroups.TryGetValue(productGroupId, out var group) ? group : throw new EntityNotFoundException($"Product group {productGroupId} not found.");
+
         public void AddOrderExternalData(string key, string value, IOrder order, ICredentials credentials) =>
             _externalData[(Find(order.Id).Id, key)] = value;
 
@@ -117,6 +169,8 @@ namespace Resto.Front.Api
             _externalData.TryGetValue((order.Id, key), out var value) ? value : null;
 
         public IObservable<IOrder> OrderChanged => _orderChanged;
+
+        public IObservable<string> BarcodeScanned => _barcodeScanned;
 
         public object GetService(Type serviceType) => serviceType.IsInstanceOfType(this) ? this : null;
 
@@ -144,6 +198,12 @@ namespace Resto.Front.Api
             public Guid Id { get; set; }
             public string Name { get; set; }
             public decimal Price { get; set; }
+        }
+
+        private sealed class ProductGroup : IProductGroup
+        {
+            public Guid Id { get; set; }
+            public string Name { get; set; }
         }
     }
 

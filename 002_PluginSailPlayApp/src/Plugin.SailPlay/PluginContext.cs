@@ -36,6 +36,9 @@ namespace Plugin.SailPlay
         public static ICredentials Credentials => Kernel.Get<ICredentials>();
         public static IOperationService Operations => Kernel.Get<IOperationService>();
         public static INotificationService Notifications => Kernel.Get<INotificationService>();
+        public static IPluginIntegrationService Integration => Kernel.Get<IPluginIntegrationService>();
+        public static IViewSession ViewSession => Kernel.Get<IViewSession>();
+        public static IPromocodeClient PromocodeClient => Kernel.Get<IPromocodeClient>();
         public static IPremiumClient PremiumClient => Kernel.Get<IPremiumClient>();
         public static IPurchaseClient PurchaseClient => Kernel.Get<IPurchaseClient>();
     }

@@ -20,6 +20,11 @@ namespace Plugin.SailPlay.App.Helpers.Config
         public int StoreDepartmentId { get; set; }
         public int StoreDepartmentKey { get; set; }
         public string UpdateServer { get; set; }
+
+        /// <summary>
+        /// Адрес внешнего сервиса проверки чека.
+        /// </summary>
+        public string CheckingPointSaleAddress { get; set; }
     }
 
     public static class PluginConfigHelper
@@ -33,9 +38,17 @@ namespace Plugin.SailPlay.App.Helpers.Config
         /// <summary>
         /// Загружает настройки плагина.
         /// </summary>
-        public static IPluginConfig Load()
+        public static PluginConfig Load()
         {
             return JsonConvert.DeserializeObject<PluginConfig>(File.ReadAllText(GetConfigPath("PluginConfig.json")));
+        }
+
+        /// <summary>
+        /// Сохраняет настройки плагина.
+        /// </summary>
+        public static void Save(PluginConfig config)
+        {
+            File.WriteAllText(GetConfigPath("PluginConfig.json"), JsonConvert.SerializeObject(config, Formatting.Indented));
         }
 
         /// <summary>

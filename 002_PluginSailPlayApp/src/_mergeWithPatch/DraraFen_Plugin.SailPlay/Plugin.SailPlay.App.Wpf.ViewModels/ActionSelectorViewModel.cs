@@ -1,0 +1,92 @@
+using Plugin.SailPlay.App.Wpf.Base;
+using Plugin.SailPlay.App.Wpf.Models;
+using System.Windows;
+
+namespace Plugin.SailPlay.App.Wpf.ViewModels
+{
+    /// <summary>
+    /// View Model выбора действия с заказом
+    /// </summary>
+    public class ActionSelectorViewModel : BaseViewModel
+    {
+        /// <summary>
+        ///  Model
+        /// </summary>
+        public new ActionSelectorModel Model { get { return base.Model as ActionSelectorModel; } }
+
+        /// <summary>
+        /// Видимость перехода к бонусам МТС Премиум
+        /// </summary>
+        public Visibility MtsBonusVisibility
+        {
+            get
+            {
+                return Model?.IsMtsPremiumEnabled == true ? Visibility.Visible : Visibility.Collapsed;
+            }
+        }
+
+        /// <summary>
+        /// Переход к промокоду
+        /// </summary>
+        public RelayCommand PromocodeCommand
+        {
+            get
+            {
+                return new RelayCommand(obj =>
+                {
+                    Model?.ShowPromocode();
+                });
+            }
+        }
+
+        /// <summary>
+        /// Переход к предпочтениям анонимного гостя
+        /// </summary>
+        public RelayCommand AnonymousPreferencesCommand
+        {
+            get
+            {
+                return new RelayCommand(obj =>
+                {
+                    Model?.ShowAnonymousPreferences();
+                });
+            }
+        }
+
+        /// <summary>
+        /// Переход к бонусам МТС Премиум
+        /// </summary>
+        public RelayCommand MtsBonusCommand
+        {
+            get
+            {
+                return new RelayCommand(obj =>
+                {
+                    Model?.ShowMtsBonus();
+                }, obj => Model?.IsMtsPremiumEnabled ?? false);
+            }
+        }
+
+        /// <summary>
+        /// Переход на экран заказа
+        /// </summary>
+        public RelayCommand ToOrderCommand
+        {
+            get
+            {
+                return new RelayCommand(obj =>
+                {
+                    Model?.ToOrder();
+                });
+            }
+        }
+
+        /// <summary>
+        /// Конструктор
+        /// </summary>
+        public ActionSelectorViewModel()
+        {
+            base.Model = base.Model ?? new ActionSelectorModel();
+        }
+    }
+}

@@ -1,0 +1,166 @@
+using Plugin.SailPlay.App.Helpers;
+using Plugin.SailPlay.App.Wpf.Base;
+using Plugin.SailPlay.App.Wpf.Controls.NotificationBar;
+using Plugin.SailPlay.App.Wpf.Models;
+
+namespace Plugin.SailPlay.App.Wpf.ViewModels
+{
+    /// <summary>
+    /// View Model предпочтений анонимного гостя: промокод или МТС Премиум
+    /// </summary>
+    internal class AnonymousPreferencesViewModel : BaseViewModel
+    {
+        /// <summary>
+        ///  Model
+        /// </summary>
+        public new AnonymousPreferencesModel Model { get { return base.Model as AnonymousPreferencesModel; } }
+
+        /// <summary>
+        /// Промокод
+        /// </summary>
+        public string Promocode
+        {
+            get
+            {
+                return Model?.Promocode;
+            }
+            set
+            {
+                Model.Promocode = value;
+            }
+        }
+
+        /// <summary>
+        /// Статус промокода
+        /// </summary>
+        public PromocodeHelper.PromocodeStatus PromocodeStatus
+        {
+            get
+            {
+                return Model?.PromocodeStatus ?? PromocodeHelper.PromocodeStatus.Default;
+            }
+        }
+
+        /// <summary>
+        /// Признак активации промокода
+        /// </summary>
+        public bool IsPromocodeActivated
+        {
+            get
+            {
+                return Model?.IsPromocodeActivated ?? false;
+            }
+        }
+
+        /// <summary>
+        /// Вид уведомления
+        /// </summary>
+        public NotificationType NotificationType
+        {
+            get
+            {
+                return Model?.NotificationType ?? NotificationType.None;
+            }
+        }
+
+        /// <summary>
+        /// Заголовок уведомления
+        /// </summary>
+        public string NotificationTitle
+        {
+            get
+            {
+                return Model?.NotificationTitle;
+            }
+        }
+
+        /// <summary>
+        /// Текст уведомления
+        /// </summary>
+        public string NotificationText
+        {
+            get
+            {
+                return Model?.NotificationText;
+            }
+        }
+
+        /// <summary>
+        /// Показать клавиатуру для ввода промокода
+        /// </summary>
+        public RelayCommand PromocodeKeyboardCommand
+        {
+            get
+            {
+                return new RelayCommand(obj =>
+                {
+                    Model?.ShowPromocodeKeyboard();
+                });
+            }
+        }
+
+        /// <summary>
+        /// Активация промокода
+        /// </summary>
+        public RelayCommand PromocodeActivateCommand
+        {
+            get
+            {
+                return new RelayCommand(obj =>
+                {
+                    Model?.Activate();
+                }, obj => Model?.CanPromocodeActivate() ?? false);
+            }
+        }
+
+        /// <summary>
+        /// Очистить поле ввода
+        /// </summary>
+        public RelayCommand ClearingInputCommand
+        {
+            get
+            {
+                return new RelayCommand(obj =>
+                {
+                    Model?.ClearingInput();
+                });
+            }
+        }
+
+        /// <summary>
+        /// Переход на предыдущее всплывающее окно
+        /// </summary>
+        public RelayCommand BackCommand
+        {
+            get
+            {
+                return new RelayCommand(obj =>
+                {
+                    Model?.GoToBackPopUp();
+                });
+            }
+        }
+
+        /// <summary>
+        /// Переход к заказу, если промокод действует или применён МТС Премиум
+        /// </summary>
+        public RelayCommand ContinueCommand
+        {
+            get
+            {
+                return new RelayCommand(obj =>
+                {
+                    Model?.ToOrder();
+                }, obj => Model?.CanContinue() ?? false);
+            }
+        }
+
+        /// <summary>
+        /// Конструктор
+        /// </summary>
+        public AnonymousPreferencesViewModel()
+        {
+            base.Model = base.Model ?? new AnonymousPreferencesModel();
+        }
+    }
+}

@@ -1,0 +1,139 @@
+using Plugin.SailPlay.App.Models;
+using Plugin.SailPlay.App.Wpf.Base;
+using Plugin.SailPlay.App.Wpf.Models;
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+
+namespace Plugin.SailPlay.App.Wpf.ViewModels
+{
+    /// <summary>
+    /// View Model выбора модификаторов товара
+    /// </summary>
+    public class SelectModifierProductViewModel : BaseViewModel
+    {
+        /// <summary>
+        ///  Model
+        /// </summary>
+        public new SelectModifierProductModel Model { get { return base.Model as SelectModifierProductModel; } }
+
+        /// <summary>
+        /// Модификаторы
+        /// </summary>
+        public ObservableCollection<SelectedModifierItem> ModifiersItems
+        {
+            get
+            {
+                return Model?.ModifiersItems;
+            }
+        }
+
+        /// <summary>
+        /// Название группы модификаторов
+        /// </summary>
+        public string ProductName
+        {
+            get
+            {
+                return Model?.ProductName;
+            }
+        }
+
+        /// <summary>
+        /// Сколько модификаторов можно добавить
+        /// </summary>
+        public int MaxModifiers
+        {
+            get
+            {
+                return Model?.MaxModifiers ?? 0;
+            }
+        }
+
+        /// <summary>
+        /// Сколько модификаторов нужно добавить
+        /// </summary>
+        public int MinModifiers
+        {
+            get
+            {
+                return Model?.MinModifiers ?? 0;
+            }
+        }
+
+        /// <summary>
+        /// Сколько модификаторов добавлено
+        /// </summary>
+        public int SelectedModifiers
+        {
+            get
+            {
+                return Model?.SelectedModifiers ?? 0;
+            }
+        }
+
+        /// <summary>
+        /// Добавить модификатор (параметр - его Id)
+        /// </summary>
+        public RelayCommand AddModifierCommand
+        {
+            get
+            {
+                return new RelayCommand(obj =>
+                {
+                    Model?.AddModifier(obj);
+                });
+            }
+        }
+
+        /// <summary>
+        /// Убрать модификатор (параметр - его Id)
+        /// </summary>
+        public RelayCommand RemoveModifierCommand
+        {
+            get
+            {
+                return new RelayCommand(obj =>
+                {
+                    Model?.RemoveModifier(obj);
+                }, obj => ModifiersItems?.Any(item => item.Id.Equals(obj) && item.Count > 0) ?? false);
+            }
+        }
+
+        /// <summary>
+        /// Сбросить модификаторы
+        /// </summary>
+        public RelayCommand ClearModifiersCommand
+        {
+            get
+            {
+                return new RelayCommand(obj =>
+                {
+                    Model?.ClearModifiers(obj);
+                });
+            }
+        }
+
+        /// <summary>
+        /// Добавить выбранные модификаторы в заказ (параметр - окно)
+        /// </summary>
+        public RelayCommand AcceptCommand
+        {
+            get
+            {
+                return new RelayCommand(obj =>
+                {
+                    Model?.AcceptModifierToOrder(obj);
+                }, obj => SelectedModifiers >= MinModifiers);
+            }
+        }
+
+        /// <summary>
+        /// Конструктор
+        /// </summary>
+        public SelectModifierProductViewModel()
+        {
+            base.Model = base.Model ?? new SelectModifierProductModel();
+        }
+    }
+}
