@@ -14,7 +14,7 @@ using RestSharp;
 namespace Clients.SailPlay
 {
     /// <summary>The SailPlay service, in memory.</summary>
-    public static class SailPlayService
+    public static partial class SailPlayService
     {
         /// <summary>Purchases by purchase id.</summary>
         public static ConcurrentDictionary<string, Purchase> Purchases { get; } = new ConcurrentDictionary<string, Purchase>();
@@ -47,6 +47,9 @@ namespace Clients.SailPlay.Models
     public class SailPlayData
     {
         public List<Promocode> Promocodes { get; set; } = new List<Promocode>();
+        public List<Guest> Guests { get; set; } = new List<Guest>();
+        /// <summary>Products a guest may take for points.</summary>
+        public List<ProductInfo> BonusProducts { get; set; } = new List<ProductInfo>();
     }
 
     public class Promocode
@@ -66,6 +69,7 @@ namespace Clients.SailPlay.Models
         public IReadOnlyList<string> Promocodes { get; set; }
         public decimal PaidAmount { get; set; }
         public object Attributes { get; set; }
+        public DateTime CreatedAt { get; set; } = DateTime.Now;
     }
 }
 
@@ -73,7 +77,7 @@ namespace Clients.SailPlay.Params
 {
     public enum CreatePurchaseParam { PurchaseId, IsCheckPaymentOff, CalculationId, PurchaseAttributes, Promocodes, PaidAmount, Cart }
 
-    public enum UserIdParam { Phone }
+    public enum UserIdParam { Phone, CardNumber }
 }
 
 namespace Clients.SailPlay.Enums
@@ -102,7 +106,6 @@ namespace Clients.SailPlay.ResponceContent
 
 namespace Clients.SailPlay.Interfaces
 {
-    public interface IUserClient { }
 
     public interface ISenderClient { }
 
@@ -123,11 +126,6 @@ namespace Clients.SailPlay.Interfaces
 
 namespace Clients.SailPlay.Clients
 {
-    public class UserClient : IUserClient
-    {
-        public UserClient(SailPlayConfig config) { }
-    }
-
     public class SenderClient : ISenderClient
     {
         public SenderClient(SailPlayConfig config) { }

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using Resto.Front.Api.Data.Assortment;
 using Resto.Front.Api.Data.Orders;
 using Resto.Front.Api.Data.Organization;
+using Resto.Front.Api.Data.Payments;
+using Resto.Front.Api.Editors;
 using Resto.Front.Api.Data.Security;
 using Resto.Front.Api.UI;
 
@@ -37,6 +39,10 @@ namespace Resto.Front.Api
         IOrder GetOrderById(Guid orderId);
         IProduct GetProductById(Guid productId);
         IProductGroup GetProductGroupById(Guid productGroupId);
+        IReadOnlyList<IPaymentType> GetPaymentTypes();
+        IEditSession CreateEditSession();
+        /// <summary>Applies the changes of an edit session to the orders.</summary>
+        void SubmitChanges(ICredentials credentials, IEditSession editSession);
         void AddOrderExternalData(string key, string value, IOrder order, ICredentials credentials);
         string TryGetOrderExternalDataByKey(IOrder order, string key);
     }
@@ -106,6 +112,7 @@ namespace Resto.Front.Api.Data.Assortment
         Guid Id { get; }
         string Name { get; }
         decimal Price { get; }
+        IReadOnlyList<IGroupModifier> GroupModifiers { get; }
     }
 
     public interface IProductGroup
@@ -150,7 +157,27 @@ namespace Resto.Front.Api.Editors
 {
     public interface IEditSession
     {
+        Stubs.INewOrderProductItemStub AddOrderProductItem(decimal amount, IProduct product, IOrder order);
         void AddOrderModifierItem(int amount, IProduct modifier, IProductGroup productGroup, IOrder order, Stubs.INewOrderProductItemStub productItem);
+        void AddPaymentItem(decimal sum, Data.Payments.IPaymentType paymentType, IOrder order);
+        void DeletePaymentItem(Data.Payments.IPaymentItem paymentItem, IOrder order);
+    }
+}
+
+namespace Resto.Front.Api.Data.Payments
+{
+    public interface IPaymentType
+    {
+        Guid Id { get; }
+        string Name { get; }
+        /// <summary>The key of the payment system behind the type.</summary>
+        string PaymentSystemKey { get; }
+    }
+
+    public interface IPaymentItem
+    {
+        IPaymentType Type { get; }
+        decimal Sum { get; }
     }
 }
 
@@ -165,6 +192,8 @@ namespace Resto.Front.Api.Data.Orders
         OrderStatus Status { get; }
         DateTime? CloseTime { get; }
         IReadOnlyList<IOrderProductItem> Items { get; }
+        IReadOnlyList<Payments.IPaymentItem> Payments { get; }
+        decimal ResultSum { get; }
     }
 
     public interface IOrderProductItem

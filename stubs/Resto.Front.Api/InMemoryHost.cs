@@ -11,7 +11,10 @@ using Resto.Front.Api.Attributes;
 using Resto.Front.Api.Data.Assortment;
 using Resto.Front.Api.Data.Orders;
 using Resto.Front.Api.Data.Organization;
+using Resto.Front.Api.Data.Payments;
 using Resto.Front.Api.Data.Security;
+using Resto.Front.Api.Editors;
+using Resto.Front.Api.Editors.Stubs;
 using Resto.Front.Api.Exceptions;
 using Resto.Front.Api.UI;
 
@@ -117,6 +120,53 @@ namespace Resto.Front.Api
 
         #endregion
 
+        #region Payments, edit sessions
+
+        /// <summary>The payment types set up on the terminal: cash, and SailPlay's points.</summary>
+        public IReadOnlyList<IPaymentType> GetPaymentTypes() => PaymentTypes;
+
+        private static readonly IPaymentType[] PaymentTypes =
+        {
+            new PaymentType { Id = Guid.NewGuid(), Name = "Cash", PaymentSystemKey = null },
+            new PaymentType { Id = Guid.NewGuid(), Name = "SailPlay Pay", PaymentSystemKey = "sailplaypay" }
+        };
+
+        public IEditSession CreateEditSession() => new EditSession();
+
+        public void SubmitChanges(ICredentials credentials, IEditSession editSession)
+        {
+            var changes = ((EditSession)editSession).Changes;
+            foreach (var order in changes.Select(change => change.Order).Distinct().ToList())
+            {
+                lock (order)
+                    changes.Where(change => change.Order == order).ToList().ForEach(change => change.Apply());
+                Changed(order);
+            }
+        }
+
+        private sealed class EditSession : IEditSession
+        {
+            public List<(Order Order, Action Apply)> Changes { get; } = new List<(Order, Action)>();
+
+            public INewOrderProductItemStub AddOrderProductItem(decimal amount, IProduct product, IOrder order)
+            {
+                var item = new OrderProductItem { Product = product, Amount = amount, Price = product.Price };
+                Changes.Add(((Order)order, () => ((Order)order).ProductItems.Add(item)));
+                return item;
+            }
+
+            public void AddOrderModifierItem(int amount, IProduct modifier, IProductGroup productGroup, IOrder order, INewOrderProductItemStub productItem) =>
+                Changes.Add(((Order)order, () => ((OrderProductItem)productItem).Modifiers.Add((modifier, amount))));
+
+            public void AddPaymentItem(decimal sum, IPaymentType paymentType, IOrder order) =>
+                Changes.Add(((Order)order, () => ((Order)order).PaymentItems.Add(new PaymentItem { Type = paymentType, Sum = sum })));
+
+            public void DeletePaymentItem(IPaymentItem paymentItem, IOrder order) =>
+                Changes.Add(((Order)order, () => ((Order)order).PaymentItems.Remove(paymentItem)));
+        }
+
+        #endregion
+
         #region Buttons, scanner
 
         public IReadOnlyCollection<string> OrderEditScreenButtons => _orderEditScreenButtons.Keys.ToList();
@@ -184,13 +234,30 @@ namespace Resto.Front.Api
             public DateTime? CloseTime { get; set; }
             public List<IOrderProductItem> ProductItems { get; } = new List<IOrderProductItem>();
             public IReadOnlyList<IOrderProductItem> Items => ProductItems.ToList();
+            public List<IPaymentItem> PaymentItems { get; } = new List<IPaymentItem>();
+            public IReadOnlyList<IPaymentItem> Payments => PaymentItems.ToList();
+            public decimal ResultSum => ProductItems.Sum(item => item.Price * item.Amount);
         }
 
-        private sealed class OrderProductItem : IOrderProductItem
+        private sealed class OrderProductItem : IOrderProductItem, INewOrderProductItemStub
         {
             public IProduct Product { get; set; }
             public decimal Amount { get; set; }
             public decimal Price { get; set; }
+            public List<(IProduct Modifier, int Amount)> Modifiers { get; } = new List<(IProduct, int)>();
+        }
+
+        private sealed class PaymentType : IPaymentType
+        {
+            public Guid Id { get; set; }
+            public string Name { get; set; }
+            public string PaymentSystemKey { get; set; }
+        }
+
+        private sealed class PaymentItem : IPaymentItem
+        {
+            public IPaymentType Type { get; set; }
+            public decimal Sum { get; set; }
         }
 
         private sealed class Product : IProduct
@@ -198,6 +265,7 @@ namespace Resto.Front.Api
             public Guid Id { get; set; }
             public string Name { get; set; }
             public decimal Price { get; set; }
+            public IReadOnlyList<IGroupModifier> GroupModifiers { get; } = new List<IGroupModifier>();
         }
 
         private sealed class ProductGroup : IProductGroup

@@ -67,5 +67,15 @@ namespace Plugin.Tests
             Assert.False(validator.Validate("SALE10").IsValid);
             Assert.False(validator.Validate((string)null).IsValid);
         }
+
+        [Fact]
+        public void PhoneValidator_accepts_only_a_phone_as_SailPlay_keeps_it()
+        {
+            var validator = new PhoneValidator();
+
+            Assert.True(validator.Validate("79001234567").IsValid);
+            Assert.False(validator.Validate("+7 900 123-45-67").IsValid);
+            Assert.False(validator.Validate((string)null).IsValid);
+        }
     }
 }

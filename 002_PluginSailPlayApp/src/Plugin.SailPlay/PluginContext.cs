@@ -39,6 +39,7 @@ namespace Plugin.SailPlay
         public static IPluginIntegrationService Integration => Kernel.Get<IPluginIntegrationService>();
         public static IViewSession ViewSession => Kernel.Get<IViewSession>();
         public static IPromocodeClient PromocodeClient => Kernel.Get<IPromocodeClient>();
+        public static IUserClient UserClient => Kernel.Get<IUserClient>();
         public static IPremiumClient PremiumClient => Kernel.Get<IPremiumClient>();
         public static IPurchaseClient PurchaseClient => Kernel.Get<IPurchaseClient>();
     }

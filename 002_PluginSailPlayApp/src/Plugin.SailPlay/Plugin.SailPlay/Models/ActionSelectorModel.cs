@@ -67,6 +67,11 @@ namespace Plugin.SailPlay.App.Wpf.Models
         /*============================================================================================*/
         #region // Methods //
 
+        public void ShowGuestCheckin()
+        {
+            ShowView(() => GuestCheckinView.Generator(_orderId, _viewManager, _onError, _operationService));
+        }
+
         public void ShowPromocode()
         {
             ShowView(() => OrderPromocodeView.Generator(_orderId, _viewManager, _onError, _operationService));

@@ -26,6 +26,20 @@ namespace Plugin.SailPlay.App.Wpf.ViewModels
         }
 
         /// <summary>
+        /// Переход ко входу гостя
+        /// </summary>
+        public RelayCommand GuestCheckinCommand
+        {
+            get
+            {
+                return new RelayCommand(obj =>
+                {
+                    Model?.ShowGuestCheckin();
+                });
+            }
+        }
+
+        /// <summary>
         /// Переход к промокоду
         /// </summary>
         public RelayCommand PromocodeCommand
