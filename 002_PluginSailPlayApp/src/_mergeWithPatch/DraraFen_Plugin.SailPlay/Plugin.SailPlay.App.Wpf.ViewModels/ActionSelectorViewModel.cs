@@ -17,83 +17,37 @@ namespace Plugin.SailPlay.App.Wpf.ViewModels
         /// <summary>
         /// Видимость перехода к бонусам МТС Премиум
         /// </summary>
-        public Visibility MtsBonusVisibility
-        {
-            get
-            {
-                return Model?.IsMtsPremiumEnabled == true ? Visibility.Visible : Visibility.Collapsed;
-            }
-        }
+        public Visibility MtsBonusVisibility => Model?.IsMtsPremiumEnabled == true ? Visibility.Visible : Visibility.Collapsed;
 
         /// <summary>
         /// Переход ко входу гостя
         /// </summary>
-        public RelayCommand GuestCheckinCommand
-        {
-            get
-            {
-                return new RelayCommand(obj =>
-                {
-                    Model?.ShowGuestCheckin();
-                });
-            }
-        }
+        public RelayCommand GuestCheckinCommand =>
+            new RelayCommand(obj => Model?.ShowGuestCheckin());
 
         /// <summary>
         /// Переход к промокоду
         /// </summary>
-        public RelayCommand PromocodeCommand
-        {
-            get
-            {
-                return new RelayCommand(obj =>
-                {
-                    Model?.ShowPromocode();
-                });
-            }
-        }
+        public RelayCommand PromocodeCommand =>
+            new RelayCommand(obj => Model?.ShowPromocode());
 
         /// <summary>
         /// Переход к предпочтениям анонимного гостя
         /// </summary>
-        public RelayCommand AnonymousPreferencesCommand
-        {
-            get
-            {
-                return new RelayCommand(obj =>
-                {
-                    Model?.ShowAnonymousPreferences();
-                });
-            }
-        }
+        public RelayCommand AnonymousPreferencesCommand =>
+            new RelayCommand(obj => Model?.ShowAnonymousPreferences());
 
         /// <summary>
         /// Переход к бонусам МТС Премиум
         /// </summary>
-        public RelayCommand MtsBonusCommand
-        {
-            get
-            {
-                return new RelayCommand(obj =>
-                {
-                    Model?.ShowMtsBonus();
-                }, obj => Model?.IsMtsPremiumEnabled ?? false);
-            }
-        }
+        public RelayCommand MtsBonusCommand =>
+            new RelayCommand(obj => Model?.ShowMtsBonus(), obj => Model?.IsMtsPremiumEnabled ?? false);
 
         /// <summary>
         /// Переход на экран заказа
         /// </summary>
-        public RelayCommand ToOrderCommand
-        {
-            get
-            {
-                return new RelayCommand(obj =>
-                {
-                    Model?.ToOrder();
-                });
-            }
-        }
+        public RelayCommand ToOrderCommand =>
+            new RelayCommand(obj => Model?.ToOrder());
 
         /// <summary>
         /// Конструктор

@@ -20,140 +20,64 @@ namespace Plugin.SailPlay.App.Wpf.ViewModels
         /// </summary>
         public string Promocode
         {
-            get
-            {
-                return Model?.Promocode;
-            }
-            set
-            {
-                Model.Promocode = value;
-            }
+            get => Model?.Promocode;
+            set => Model.Promocode = value;
         }
 
         /// <summary>
         /// Статус промокода
         /// </summary>
-        public PromocodeHelper.PromocodeStatus PromocodeStatus
-        {
-            get
-            {
-                return Model?.PromocodeStatus ?? PromocodeHelper.PromocodeStatus.Default;
-            }
-        }
+        public PromocodeHelper.PromocodeStatus PromocodeStatus => Model?.PromocodeStatus ?? PromocodeHelper.PromocodeStatus.Default;
 
         /// <summary>
         /// Признак активации промокода
         /// </summary>
-        public bool IsPromocodeActivated
-        {
-            get
-            {
-                return Model?.IsPromocodeActivated ?? false;
-            }
-        }
+        public bool IsPromocodeActivated => Model?.IsPromocodeActivated ?? false;
 
         /// <summary>
         /// Вид уведомления
         /// </summary>
-        public NotificationType NotificationType
-        {
-            get
-            {
-                return Model?.NotificationType ?? NotificationType.None;
-            }
-        }
+        public NotificationType NotificationType => Model?.NotificationType ?? NotificationType.None;
 
         /// <summary>
         /// Заголовок уведомления
         /// </summary>
-        public string NotificationTitle
-        {
-            get
-            {
-                return Model?.NotificationTitle;
-            }
-        }
+        public string NotificationTitle => Model?.NotificationTitle;
 
         /// <summary>
         /// Текст уведомления
         /// </summary>
-        public string NotificationText
-        {
-            get
-            {
-                return Model?.NotificationText;
-            }
-        }
+        public string NotificationText => Model?.NotificationText;
 
         /// <summary>
         /// Показать клавиатуру для ввода промокода
         /// </summary>
-        public RelayCommand PromocodeKeyboardCommand
-        {
-            get
-            {
-                return new RelayCommand(obj =>
-                {
-                    Model?.ShowPromocodeKeyboard();
-                });
-            }
-        }
+        public RelayCommand PromocodeKeyboardCommand =>
+            new RelayCommand(obj => Model?.ShowPromocodeKeyboard());
 
         /// <summary>
         /// Активация промокода
         /// </summary>
-        public RelayCommand PromocodeActivateCommand
-        {
-            get
-            {
-                return new RelayCommand(obj =>
-                {
-                    Model?.Activate();
-                }, obj => Model?.CanPromocodeActivate() ?? false);
-            }
-        }
+        public RelayCommand PromocodeActivateCommand =>
+            new RelayCommand(obj => Model?.Activate(), obj => Model?.CanPromocodeActivate() ?? false);
 
         /// <summary>
         /// Очистить поле ввода
         /// </summary>
-        public RelayCommand ClearingInputCommand
-        {
-            get
-            {
-                return new RelayCommand(obj =>
-                {
-                    Model?.ClearingInput();
-                });
-            }
-        }
+        public RelayCommand ClearingInputCommand =>
+            new RelayCommand(obj => Model?.ClearingInput());
 
         /// <summary>
         /// Переход на предыдущее всплывающее окно
         /// </summary>
-        public RelayCommand BackCommand
-        {
-            get
-            {
-                return new RelayCommand(obj =>
-                {
-                    Model?.GoToBackPopUp();
-                });
-            }
-        }
+        public RelayCommand BackCommand =>
+            new RelayCommand(obj => Model?.GoToBackPopUp());
 
         /// <summary>
         /// Переход к заказу, если промокод действует или применён МТС Премиум
         /// </summary>
-        public RelayCommand ContinueCommand
-        {
-            get
-            {
-                return new RelayCommand(obj =>
-                {
-                    Model?.ToOrder();
-                }, obj => Model?.CanContinue() ?? false);
-            }
-        }
+        public RelayCommand ContinueCommand =>
+            new RelayCommand(obj => Model?.ToOrder(), obj => Model?.CanContinue() ?? false);
 
         /// <summary>
         /// Конструктор

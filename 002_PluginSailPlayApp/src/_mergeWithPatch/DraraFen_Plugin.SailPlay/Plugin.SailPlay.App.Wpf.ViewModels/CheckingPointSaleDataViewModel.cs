@@ -18,42 +18,20 @@ namespace Plugin.SailPlay.App.Wpf.ViewModels.Config
         /// </summary>
         public string Address
         {
-            get
-            {
-                return Model?.Address;
-            }
-            set
-            {
-                Model.Address = value;
-            }
+            get => Model?.Address;
+            set => Model.Address = value;
         }
 
         /// <summary>
         /// Сохранить
         /// </summary>
-        public RelayCommand ApplyCommand
-        {
-            get
-            {
-                return new RelayCommand(obj =>
-                {
-                    Model?.Apply();
-                });
-            }
-        }
+        public RelayCommand ApplyCommand =>
+            new RelayCommand(obj => Model?.Apply());
 
         /// <summary>
         /// Отменить
         /// </summary>
-        public RelayCommand CancelCommand
-        {
-            get
-            {
-                return new RelayCommand(obj =>
-                {
-                    Model?.Cancel();
-                });
-            }
-        }
+        public RelayCommand CancelCommand =>
+            new RelayCommand(obj => Model?.Cancel());
     }
 }

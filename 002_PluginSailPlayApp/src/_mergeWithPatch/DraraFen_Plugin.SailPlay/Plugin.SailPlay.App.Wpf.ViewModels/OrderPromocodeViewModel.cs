@@ -19,132 +19,60 @@ namespace Plugin.SailPlay.App.Wpf.ViewModels
         /// </summary>
         public string Promocode
         {
-            get
-            {
-                return Model?.Promocode;
-            }
-            set
-            {
-                Model.Promocode = value;
-            }
+            get => Model?.Promocode;
+            set => Model.Promocode = value;
         }
 
         /// <summary>
         /// Заголовок промокода
         /// </summary>
-        public string PromocodeTitle
-        {
-            get
-            {
-                return Model?.PromocodeTitle ?? CultureHelper.GetCultureString("string_promocode");
-            }
-        }
+        public string PromocodeTitle => Model?.PromocodeTitle ?? CultureHelper.GetCultureString("string_promocode");
 
         /// <summary>
         /// Статус промокода
         /// </summary>
-        public PromocodeHelper.PromocodeStatus PromocodeStatus
-        {
-            get
-            {
-                return Model?.PromocodeStatus ?? PromocodeHelper.PromocodeStatus.Default;
-            }
-        }
+        public PromocodeHelper.PromocodeStatus PromocodeStatus => Model?.PromocodeStatus ?? PromocodeHelper.PromocodeStatus.Default;
 
         /// <summary>
         /// Признак активации промокода
         /// </summary>
-        public bool IsPromocodeActivated
-        {
-            get
-            {
-                return Model?.IsPromocodeActivated ?? false;
-            }
-        }
+        public bool IsPromocodeActivated => Model?.IsPromocodeActivated ?? false;
 
         /// <summary>
         /// Показать клавиатуру для ввода промокода
         /// </summary>
-        public RelayCommand PromocodeKeyboardCommand
-        {
-            get
-            {
-                return new RelayCommand(obj =>
-                {
-                    Model?.ShowPromocodeKeyboard();
-                });
-            }
-        }
+        public RelayCommand PromocodeKeyboardCommand =>
+            new RelayCommand(obj => Model?.ShowPromocodeKeyboard());
 
         /// <summary>
         /// Активация промокода
         /// </summary>
-        public RelayCommand PromocodeActivateCommand
-        {
-            get
-            {
-                return new RelayCommand(obj =>
-                {
-                    Model?.PromocodeActivate();
-                }, obj => !string.IsNullOrWhiteSpace(Promocode));
-            }
-        }
+        public RelayCommand PromocodeActivateCommand =>
+            new RelayCommand(obj => Model?.PromocodeActivate(), obj => !string.IsNullOrWhiteSpace(Promocode));
 
         /// <summary>
         /// Сброс промокода
         /// </summary>
-        public RelayCommand RemovePromocode
-        {
-            get
-            {
-                return new RelayCommand(obj =>
-                {
-                    Model?.RemovePromocode();
-                });
-            }
-        }
+        public RelayCommand RemovePromocode =>
+            new RelayCommand(obj => Model?.RemovePromocode());
 
         /// <summary>
         /// Очистить поле ввода
         /// </summary>
-        public RelayCommand ClearingInputCommand
-        {
-            get
-            {
-                return new RelayCommand(obj =>
-                {
-                    Model?.ClearingInput();
-                });
-            }
-        }
+        public RelayCommand ClearingInputCommand =>
+            new RelayCommand(obj => Model?.ClearingInput());
 
         /// <summary>
         /// Переход на предыдущее всплывающее окно
         /// </summary>
-        public RelayCommand BackCommand
-        {
-            get
-            {
-                return new RelayCommand(obj =>
-                {
-                    Model?.GoToBackPopUp();
-                });
-            }
-        }
+        public RelayCommand BackCommand =>
+            new RelayCommand(obj => Model?.GoToBackPopUp());
 
         /// <summary>
         /// Переход на экран заказа
         /// </summary>
-        public RelayCommand ToOrderCommand
-        {
-            get
-            {
-                return new RelayCommand(obj =>
-                {
-                    Model?.ToOrder();
-                });
-            }
-        }
+        public RelayCommand ToOrderCommand =>
+            new RelayCommand(obj => Model?.ToOrder());
 
         /// <summary>
         /// Конструктор

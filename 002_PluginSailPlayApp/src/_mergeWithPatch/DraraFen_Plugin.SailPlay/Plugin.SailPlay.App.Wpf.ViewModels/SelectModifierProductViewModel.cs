@@ -20,113 +20,51 @@ namespace Plugin.SailPlay.App.Wpf.ViewModels
         /// <summary>
         /// Модификаторы
         /// </summary>
-        public ObservableCollection<SelectedModifierItem> ModifiersItems
-        {
-            get
-            {
-                return Model?.ModifiersItems;
-            }
-        }
+        public ObservableCollection<SelectedModifierItem> ModifiersItems => Model?.ModifiersItems;
 
         /// <summary>
         /// Название группы модификаторов
         /// </summary>
-        public string ProductName
-        {
-            get
-            {
-                return Model?.ProductName;
-            }
-        }
+        public string ProductName => Model?.ProductName;
 
         /// <summary>
         /// Сколько модификаторов можно добавить
         /// </summary>
-        public int MaxModifiers
-        {
-            get
-            {
-                return Model?.MaxModifiers ?? 0;
-            }
-        }
+        public int MaxModifiers => Model?.MaxModifiers ?? 0;
 
         /// <summary>
         /// Сколько модификаторов нужно добавить
         /// </summary>
-        public int MinModifiers
-        {
-            get
-            {
-                return Model?.MinModifiers ?? 0;
-            }
-        }
+        public int MinModifiers => Model?.MinModifiers ?? 0;
 
         /// <summary>
         /// Сколько модификаторов добавлено
         /// </summary>
-        public int SelectedModifiers
-        {
-            get
-            {
-                return Model?.SelectedModifiers ?? 0;
-            }
-        }
+        public int SelectedModifiers => Model?.SelectedModifiers ?? 0;
 
         /// <summary>
         /// Добавить модификатор (параметр - его Id)
         /// </summary>
-        public RelayCommand AddModifierCommand
-        {
-            get
-            {
-                return new RelayCommand(obj =>
-                {
-                    Model?.AddModifier(obj);
-                });
-            }
-        }
+        public RelayCommand AddModifierCommand =>
+            new RelayCommand(obj => Model?.AddModifier(obj));
 
         /// <summary>
         /// Убрать модификатор (параметр - его Id)
         /// </summary>
-        public RelayCommand RemoveModifierCommand
-        {
-            get
-            {
-                return new RelayCommand(obj =>
-                {
-                    Model?.RemoveModifier(obj);
-                }, obj => ModifiersItems?.Any(item => item.Id.Equals(obj) && item.Count > 0) ?? false);
-            }
-        }
+        public RelayCommand RemoveModifierCommand =>
+            new RelayCommand(obj => Model?.RemoveModifier(obj), obj => ModifiersItems?.Any(item => item.Id.Equals(obj) && item.Count > 0) ?? false);
 
         /// <summary>
         /// Сбросить модификаторы
         /// </summary>
-        public RelayCommand ClearModifiersCommand
-        {
-            get
-            {
-                return new RelayCommand(obj =>
-                {
-                    Model?.ClearModifiers(obj);
-                });
-            }
-        }
+        public RelayCommand ClearModifiersCommand =>
+            new RelayCommand(obj => Model?.ClearModifiers(obj));
 
         /// <summary>
         /// Добавить выбранные модификаторы в заказ (параметр - окно)
         /// </summary>
-        public RelayCommand AcceptCommand
-        {
-            get
-            {
-                return new RelayCommand(obj =>
-                {
-                    Model?.AcceptModifierToOrder(obj);
-                }, obj => SelectedModifiers >= MinModifiers);
-            }
-        }
+        public RelayCommand AcceptCommand =>
+            new RelayCommand(obj => Model?.AcceptModifierToOrder(obj), obj => SelectedModifiers >= MinModifiers);
 
         /// <summary>
         /// Конструктор
