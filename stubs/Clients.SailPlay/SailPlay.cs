@@ -83,6 +83,8 @@ namespace Clients.SailPlay.Params
 namespace Clients.SailPlay.Enums
 {
     public enum ResponceStatus { Ok, Error }
+
+    public enum Gender { Male, Female }
 }
 
 namespace Clients.SailPlay.ResponceContent
@@ -98,6 +100,11 @@ namespace Clients.SailPlay.ResponceContent
         public bool IsActive { get; set; }
     }
 
+    public class StatusResponceContent
+    {
+        public ResponceStatus Status { get; set; }
+    }
+
     public class DeletedPurchaseResponceContent
     {
         public ResponceStatus Status { get; set; }
@@ -107,7 +114,11 @@ namespace Clients.SailPlay.ResponceContent
 namespace Clients.SailPlay.Interfaces
 {
 
-    public interface ISenderClient { }
+    public interface ISenderClient
+    {
+        /// <summary>Sends the guest an SMS with a code that registration and a new card ask for.</summary>
+        RestResponse<StatusResponceContent> SendSmsCode(string phone);
+    }
 
     public interface IPromocodeClient
     {
@@ -129,6 +140,15 @@ namespace Clients.SailPlay.Clients
     public class SenderClient : ISenderClient
     {
         public SenderClient(SailPlayConfig config) { }
+
+        /// <summary>The SMS gateway is a stand-in: the text goes to the terminal's log.</summary>
+        public RestResponse<StatusResponceContent> SendSmsCode(string phone)
+        {
+            var code = new Random().Next(1000, 10000).ToString();
+            SailPlayService.SmsCodes[phone] = code;
+            Resto.Front.Api.PluginContext.Log?.Info($"SMS to {phone}: SailPlay code {code}");
+            return RestResponses.Of(new StatusResponceContent { Status = ResponceStatus.Ok });
+        }
     }
 
     public class PromocodeClient : IPromocodeClient

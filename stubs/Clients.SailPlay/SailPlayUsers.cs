@@ -1,6 +1,7 @@
 // Replacement for the Clients.SailPlay library (not served by NuGet): the guests of the SailPlay service, in memory.
 // A guest's points: those of the data file, plus those accrued on each purchase SailPlay keeps, less those it paid.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using Clients.SailPlay.Enums;
@@ -14,6 +15,13 @@ namespace Clients.SailPlay
 {
     public static partial class SailPlayService
     {
+        /// <summary>The last SMS code sent to each phone.</summary>
+        public static ConcurrentDictionary<string, string> SmsCodes { get; } = new ConcurrentDictionary<string, string>();
+
+        /// <summary>Takes the phone's SMS code when it is the one sent; a code is good once.</summary>
+        internal static bool TakeSmsCode(string phone, string code) =>
+            code != null && SmsCodes.TryGetValue(phone, out var sent) && sent == code && SmsCodes.TryRemove(phone, out _);
+
         /// <summary>Share of a purchase's unpaid sum accrued in points.</summary>
         public const decimal AccrualRate = 0.05m;
 
@@ -51,6 +59,9 @@ namespace Clients.SailPlay.Models
         public string FirstName { get; set; }
         public string LastName { get; set; }
         public string MiddleName { get; set; }
+        /// <summary>yyyy-MM-dd</summary>
+        public string BirthDate { get; set; }
+        public Gender Gender { get; set; }
         public List<string> Tags { get; set; } = new List<string>();
         public decimal Points { get; set; }
         public List<NamedItem> Privileges { get; set; } = new List<NamedItem>();
@@ -110,6 +121,14 @@ namespace Clients.SailPlay.Interfaces
 
         /// <summary>The guest's purchases, newest first, with the points each accrued and paid.</summary>
         RestResponse<UserHistoryResponceContent> GetUserHistory(params KeyValuePair<UserIdParam, object>[] userIds);
+
+        /// <summary>Registers a guest; refused for a wrong SMS code, or a phone or card SailPlay already holds.</summary>
+        RestResponse<StatusResponceContent> AddUser(string phone, string smsCode, string cardNumber);
+
+        /// <summary>Gives a known guest a new card; refused for a wrong SMS code, or a card another guest holds.</summary>
+        RestResponse<StatusResponceContent> AddCard(string phone, string smsCode, string cardNumber);
+
+        RestResponse<StatusResponceContent> UpdateUser(string phone, string firstName, string lastName, string middleName, string birthDate, Gender gender);
     }
 }
 
@@ -141,6 +160,39 @@ namespace Clients.SailPlay.Clients
             return RestResponses.Of(guest is null
                 ? new UserHistoryResponceContent { Status = ResponceStatus.Error }
                 : new UserHistoryResponceContent { Status = ResponceStatus.Ok, Purchases = SailPlayService.GetHistory(guest) });
+        }
+
+        public RestResponse<StatusResponceContent> AddUser(string phone, string smsCode, string cardNumber) => Change(() =>
+            SailPlayService.Data.Guests.Any(guest => guest.Phone == phone || guest.CardNumber == cardNumber) || !SailPlayService.TakeSmsCode(phone, smsCode)
+                ? ResponceStatus.Error
+                : Ok(() => SailPlayService.Data.Guests.Add(new Guest { Phone = phone, CardNumber = cardNumber })));
+
+        public RestResponse<StatusResponceContent> AddCard(string phone, string smsCode, string cardNumber) => Change(() =>
+        {
+            var guest = SailPlayService.Data.Guests.FirstOrDefault(item => item.Phone == phone);
+            return guest is null || SailPlayService.Data.Guests.Any(item => item != guest && item.CardNumber == cardNumber) || !SailPlayService.TakeSmsCode(phone, smsCode)
+                ? ResponceStatus.Error
+                : Ok(() => guest.CardNumber = cardNumber);
+        });
+
+        public RestResponse<StatusResponceContent> UpdateUser(string phone, string firstName, string lastName, string middleName, string birthDate, Gender gender) => Change(() =>
+        {
+            var guest = SailPlayService.Data.Guests.FirstOrDefault(item => item.Phone == phone);
+            return guest is null
+                ? ResponceStatus.Error
+                : Ok(() => (guest.FirstName, guest.LastName, guest.MiddleName, guest.BirthDate, guest.Gender) = (firstName, lastName, middleName, birthDate, gender));
+        });
+
+        private static RestResponse<StatusResponceContent> Change(Func<ResponceStatus> change)
+        {
+            lock (SailPlayService.Data.Guests)
+                return RestResponses.Of(new StatusResponceContent { Status = change() });
+        }
+
+        private static ResponceStatus Ok(Action change)
+        {
+            change();
+            return ResponceStatus.Ok;
         }
     }
 }

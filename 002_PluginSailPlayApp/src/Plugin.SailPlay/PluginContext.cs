@@ -40,6 +40,7 @@ namespace Plugin.SailPlay
         public static IViewSession ViewSession => Kernel.Get<IViewSession>();
         public static IPromocodeClient PromocodeClient => Kernel.Get<IPromocodeClient>();
         public static IUserClient UserClient => Kernel.Get<IUserClient>();
+        public static ISenderClient SenderClient => Kernel.Get<ISenderClient>();
         public static IPremiumClient PremiumClient => Kernel.Get<IPremiumClient>();
         public static IPurchaseClient PurchaseClient => Kernel.Get<IPurchaseClient>();
     }

@@ -18,9 +18,6 @@ namespace Plugin.SailPlay.App.Wpf.Views
             InitializeComponent();
         }
 
-        /// <summary>
-        /// Создаёт окно с моделью и моделью представления для заказа.
-        /// </summary>
         public static Window Generator(Guid orderId, IViewManager viewManager, Action<Exception> onError, IOperationService operationService)
         {
             var model = new OrderGuestInfoModel(orderId, viewManager, onError, operationService);

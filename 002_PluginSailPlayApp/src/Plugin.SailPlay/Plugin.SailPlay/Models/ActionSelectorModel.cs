@@ -72,6 +72,16 @@ namespace Plugin.SailPlay.App.Wpf.Models
             ShowView(() => GuestCheckinView.Generator(_orderId, _viewManager, _onError, _operationService));
         }
 
+        public void ShowRegistration()
+        {
+            ShowView(() => GuestRegistrationView.Generator(_orderId, _viewManager, _onError, _operationService));
+        }
+
+        public void ShowNewCard()
+        {
+            ShowView(() => NewCardView.Generator(_orderId, _viewManager, _onError, _operationService));
+        }
+
         public void ShowPromocode()
         {
             ShowView(() => OrderPromocodeView.Generator(_orderId, _viewManager, _onError, _operationService));

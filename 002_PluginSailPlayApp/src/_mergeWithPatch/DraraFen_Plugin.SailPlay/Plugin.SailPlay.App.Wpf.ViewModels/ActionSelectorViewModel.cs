@@ -26,6 +26,18 @@ namespace Plugin.SailPlay.App.Wpf.ViewModels
             new RelayCommand(obj => Model?.ShowGuestCheckin());
 
         /// <summary>
+        /// Переход к регистрации гостя
+        /// </summary>
+        public RelayCommand RegistrationCommand =>
+            new RelayCommand(obj => Model?.ShowRegistration());
+
+        /// <summary>
+        /// Переход к новой карте гостя
+        /// </summary>
+        public RelayCommand NewCardCommand =>
+            new RelayCommand(obj => Model?.ShowNewCard());
+
+        /// <summary>
         /// Переход к промокоду
         /// </summary>
         public RelayCommand PromocodeCommand =>

@@ -1,0 +1,27 @@
+using Plugin.SailPlay.App.Wpf.Base;
+using Plugin.SailPlay.App.Wpf.Models;
+using Plugin.SailPlay.App.Wpf.ViewModels;
+using Resto.Front.Api;
+using Resto.Front.Api.UI;
+using System;
+using System.Windows;
+
+namespace Plugin.SailPlay.App.Wpf.Views
+{
+    /// <summary>
+    /// Страница регистрации гостя.
+    /// </summary>
+    public partial class GuestRegistrationView : Window
+    {
+        public GuestRegistrationView()
+        {
+            InitializeComponent();
+        }
+
+        public static Window Generator(Guid? orderId, IViewManager viewManager, Action<Exception> onError, IOperationService operationService)
+        {
+            var model = new GuestRegistrationModel(orderId, viewManager, onError, operationService);
+            return BaseViewModel.Join(new GuestRegistrationView(), new GuestRegistrationViewModel(), model);
+        }
+    }
+}
