@@ -1,3 +1,5 @@
+using Plugin.SailPlay.App.Helpers;
+using Resto.Front.Api.UI;
 using Serilog;
 using System;
 using System.ComponentModel;
@@ -88,6 +90,45 @@ namespace Plugin.SailPlay.App.Wpf.Base
             var count = System.Threading.Interlocked.Add(ref _loadingOperations, change);
             OnPropertyChanged(nameof(LoadingVisibility));
             return count;
+        }
+
+        /// <summary>
+        /// Показывает экранную клавиатуру iikoFront с заголовком из таблицы строк; при ошибке возвращает прежний текст.
+        /// </summary>
+        protected string ShowKeyboard(IViewManager viewManager, string titleKey, string input, int maxLength)
+        {
+            try
+            {
+                return KeyboardHelper.ShowKeyboard(viewManager, ViewModel.Window, CultureHelper.GetCultureString(titleKey), input, maxLength);
+            }
+            catch (Exception exception)
+            {
+                Log.Error(exception, exception.Message);
+                return input;
+            }
+        }
+
+        /// <summary>
+        /// Показывает окно страницы вместо текущего.
+        /// </summary>
+        protected static void ShowView(Func<Window> generator)
+        {
+            try
+            {
+                PluginContext.ViewSession.ShowView(generator);
+            }
+            catch (Exception exception)
+            {
+                Log.Error(exception, exception.Message);
+            }
+        }
+
+        /// <summary>
+        /// Закрывает окно страницы.
+        /// </summary>
+        protected void CloseView()
+        {
+            ViewModel.Window.Dispatcher.Invoke(() => { ViewModel.Window.Close(); });
         }
 
         public void Dispose()

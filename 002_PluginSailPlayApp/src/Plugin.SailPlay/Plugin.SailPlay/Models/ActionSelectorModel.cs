@@ -2,9 +2,7 @@ using Plugin.SailPlay.App.Wpf.Base;
 using Plugin.SailPlay.App.Wpf.Views;
 using Resto.Front.Api;
 using Resto.Front.Api.UI;
-using Serilog;
 using System;
-using System.Windows;
 
 namespace Plugin.SailPlay.App.Wpf.Models
 {
@@ -99,19 +97,7 @@ namespace Plugin.SailPlay.App.Wpf.Models
 
         public void ToOrder()
         {
-            ViewModel.Window.Dispatcher.Invoke(() => { ViewModel.Window.Close(); });
-        }
-
-        private static void ShowView(Func<Window> generator)
-        {
-            try
-            {
-                PluginContext.ViewSession.ShowView(generator);
-            }
-            catch (Exception exception)
-            {
-                Log.Error(exception, exception.Message);
-            }
+            CloseView();
         }
         #endregion
     }

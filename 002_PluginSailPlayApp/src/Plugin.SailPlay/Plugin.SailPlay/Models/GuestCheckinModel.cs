@@ -120,29 +120,9 @@ namespace Plugin.SailPlay.App.Wpf.Models
         /*============================================================================================*/
         #region // Methods //
 
-        public void ShowPhoneKeyboard()
-        {
-            try
-            {
-                Phone = KeyboardHelper.ShowKeyboard(ViewManager, ViewModel.Window, CultureHelper.GetCultureString("string_enter_phone"), Phone, 11);
-            }
-            catch (Exception exception)
-            {
-                Log.Error(exception, exception.Message);
-            }
-        }
+        public void ShowPhoneKeyboard() => Phone = ShowKeyboard(ViewManager, "string_enter_phone", Phone, 11);
 
-        public void ShowCardNumberKeyboard()
-        {
-            try
-            {
-                CardNumber = KeyboardHelper.ShowKeyboard(ViewManager, ViewModel.Window, CultureHelper.GetCultureString("string_enter_card_number"), CardNumber, 20);
-            }
-            catch (Exception exception)
-            {
-                Log.Error(exception, exception.Message);
-            }
-        }
+        public void ShowCardNumberKeyboard() => CardNumber = ShowKeyboard(ViewManager, "string_enter_card_number", CardNumber, 20);
 
         public void ClearingInputs()
         {
@@ -196,19 +176,12 @@ namespace Plugin.SailPlay.App.Wpf.Models
 
         public void GoToBackPopUp()
         {
-            try
-            {
-                PluginContext.ViewSession.ShowView(() => ActionSelectorView.Generator(_orderId, ViewManager, _onError, _operationService));
-            }
-            catch (Exception exception)
-            {
-                Log.Error(exception, exception.Message);
-            }
+            ShowView(() => ActionSelectorView.Generator(_orderId, ViewManager, _onError, _operationService));
         }
 
         public void ClosePopUp()
         {
-            ViewModel.Window.Dispatcher.Invoke(() => { ViewModel.Window.Close(); });
+            CloseView();
         }
 
         /// <summary>

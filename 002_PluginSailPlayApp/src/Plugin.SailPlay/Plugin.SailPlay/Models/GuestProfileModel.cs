@@ -3,7 +3,6 @@ using Clients.SailPlay.Params;
 using Plugin.SailPlay.App.Helpers;
 using Plugin.SailPlay.App.Wpf.Base;
 using Resto.Front.Api.UI;
-using Serilog;
 using System;
 using System.Collections.Generic;
 
@@ -97,24 +96,11 @@ namespace Plugin.SailPlay.App.Wpf.Models
         /*============================================================================================*/
         #region // Methods //
 
-        public void ShowBirthDateKeyboard() => BirthDate = ShowKeyboard("string_enter_birth_date", BirthDate, 10);
+        public void ShowBirthDateKeyboard() => BirthDate = ShowKeyboard(_viewManager, "string_enter_birth_date", BirthDate, 10);
 
-        public void ShowFirstNameKeyboard() => FirstName = ShowKeyboard("string_enter_first_name", FirstName, 50);
+        public void ShowFirstNameKeyboard() => FirstName = ShowKeyboard(_viewManager, "string_enter_first_name", FirstName, 50);
 
-        public void ShowLastNameKeyboard() => LastName = ShowKeyboard("string_enter_last_name", LastName, 50);
-
-        private string ShowKeyboard(string titleKey, string input, int maxLength)
-        {
-            try
-            {
-                return KeyboardHelper.ShowKeyboard(_viewManager, ViewModel.Window, CultureHelper.GetCultureString(titleKey), input, maxLength);
-            }
-            catch (Exception exception)
-            {
-                Log.Error(exception, exception.Message);
-                return input;
-            }
-        }
+        public void ShowLastNameKeyboard() => LastName = ShowKeyboard(_viewManager, "string_enter_last_name", LastName, 50);
 
         public void MaleSelect() => Gender = Gender.Male;
 
@@ -140,7 +126,7 @@ namespace Plugin.SailPlay.App.Wpf.Models
 
         public void ClosePopUp()
         {
-            ViewModel.Window.Dispatcher.Invoke(() => { ViewModel.Window.Close(); });
+            CloseView();
         }
         #endregion
     }

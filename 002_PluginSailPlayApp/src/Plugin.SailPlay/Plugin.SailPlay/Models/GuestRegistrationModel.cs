@@ -112,24 +112,11 @@ namespace Plugin.SailPlay.App.Wpf.Models
         /*============================================================================================*/
         #region // Methods //
 
-        public void ShowPhoneKeyboard() => Phone = ShowKeyboard("string_enter_phone", Phone, 11);
+        public void ShowPhoneKeyboard() => Phone = ShowKeyboard(_viewManager, "string_enter_phone", Phone, 11);
 
-        public void ShowSmsCodeKeyboard() => Code = ShowKeyboard("string_enter_sms_code", Code, 6);
+        public void ShowSmsCodeKeyboard() => Code = ShowKeyboard(_viewManager, "string_enter_sms_code", Code, 6);
 
-        public void ShowCardNumberKeyboard() => CardNumber = ShowKeyboard("string_enter_card_number", CardNumber, 20);
-
-        private string ShowKeyboard(string titleKey, string input, int maxLength)
-        {
-            try
-            {
-                return KeyboardHelper.ShowKeyboard(_viewManager, ViewModel.Window, CultureHelper.GetCultureString(titleKey), input, maxLength);
-            }
-            catch (Exception exception)
-            {
-                Log.Error(exception, exception.Message);
-                return input;
-            }
-        }
+        public void ShowCardNumberKeyboard() => CardNumber = ShowKeyboard(_viewManager, "string_enter_card_number", CardNumber, 20);
 
         public void ClearingInput()
         {
@@ -200,20 +187,13 @@ namespace Plugin.SailPlay.App.Wpf.Models
 
         public void GoToBack()
         {
-            try
-            {
-                if (_orderId.HasValue)
-                    PluginContext.ViewSession.ShowView(() => ActionSelectorView.Generator(_orderId.Value, _viewManager, _onError, _operationService));
-            }
-            catch (Exception exception)
-            {
-                Log.Error(exception, exception.Message);
-            }
+            if (_orderId.HasValue)
+                ShowView(() => ActionSelectorView.Generator(_orderId.Value, _viewManager, _onError, _operationService));
         }
 
         public void ClosePopUp()
         {
-            ViewModel.Window.Dispatcher.Invoke(() => { ViewModel.Window.Close(); });
+            CloseView();
         }
         #endregion
     }

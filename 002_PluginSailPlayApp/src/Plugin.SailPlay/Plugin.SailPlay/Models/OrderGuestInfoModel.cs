@@ -381,19 +381,8 @@ namespace Plugin.SailPlay.App.Wpf.Models
 
         public void ShowPointsKeyboard()
         {
-            try
-            {
-                var input = KeyboardHelper.ShowKeyboard(_viewManager, ViewModel.Window,
-                                                        CultureHelper.GetCultureString("string_enter_points"),
-                                                        Points.ToString(), 6);
-
-                if (int.TryParse(input, out var points))
-                    Points = points;
-            }
-            catch (Exception exception)
-            {
-                Log.Error(exception, exception.Message);
-            }
+            if (int.TryParse(ShowKeyboard(_viewManager, "string_enter_points", Points.ToString(), 6), out var points))
+                Points = points;
         }
 
         /// <summary>
@@ -515,19 +504,12 @@ namespace Plugin.SailPlay.App.Wpf.Models
 
         public void GoToBack()
         {
-            try
-            {
-                PluginContext.ViewSession.ShowView(() => ActionSelectorView.Generator(OrderId, _viewManager, _onError, _operationService));
-            }
-            catch (Exception exception)
-            {
-                Log.Error(exception, exception.Message);
-            }
+            ShowView(() => ActionSelectorView.Generator(OrderId, _viewManager, _onError, _operationService));
         }
 
         public void ToOrder()
         {
-            ViewModel.Window.Dispatcher.Invoke(() => { ViewModel.Window.Close(); });
+            CloseView();
         }
         #endregion
     }
