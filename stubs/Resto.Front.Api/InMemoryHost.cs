@@ -1,5 +1,6 @@
-// Stand-in for iikoFront itself: keeps orders and their external data in memory, sets PluginContext,
-// raises order changes, and loads a plug-in only when the licence stand-in grants its module id.
+// Stand-in for iikoFront itself: keeps orders (items, payments), their external data, products and payment types
+// in memory, applies edit sessions, sets PluginContext, raises order changes and scanned barcodes, keeps the plug-in's
+// buttons, and loads a plug-in only when the licence stand-in grants its module id.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
