@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using Clients.MtsPremium;
 using Clients.MtsPremium.Enum;
 using Plugin.SailPlay.App.Extensions.Order.Mts;
 using Plugin.SailPlay.App.Helpers;
 using Plugin.SailPlay.App.Validators;
+using Plugin.SailPlay.App.Wpf.Models;
 using Resto.Front.Api;
+using Resto.Front.Api.Data.Assortment;
 using Xunit;
 
 namespace Plugin.Tests
@@ -76,6 +79,35 @@ namespace Plugin.Tests
             Assert.True(validator.Validate("79001234567").IsValid);
             Assert.False(validator.Validate("+7 900 123-45-67").IsValid);
             Assert.False(validator.Validate((string)null).IsValid);
+        }
+
+        private sealed class Group : IGroupModifier
+        {
+            public IProductGroup ProductGroup { get; set; }
+            public int MinimumAmount => 1;
+            public int MaximumAmount => 2;
+            public IReadOnlyList<IChildModifier> Items { get; set; }
+        }
+
+        private sealed class Item : IChildModifier
+        {
+            public IProduct Product { get; set; }
+            public int DefaultAmount => 1;
+            public int MaximumAmount => 2;
+        }
+
+        [Fact]
+        public void The_modifier_dialog_counts_the_default_amounts_against_the_group_maximum()
+        {
+            var items = new[] { new Item { Product = _host.CreateProduct("Сироп", 0) }, new Item { Product = _host.CreateProduct("Сливки", 0) } };
+            var model = new SelectModifierProductModel(new Group { ProductGroup = _host.CreateProductGroup("Добавки"), Items = items }, null, null, null, null, _host);
+
+            Assert.Equal(2, model.SelectedModifiers);
+            foreach (var item in items)
+            {
+                model.AddModifier(item.Product.Id);
+                Assert.Equal(2, model.SelectedModifiers);
+            }
         }
     }
 }

@@ -74,6 +74,7 @@ namespace Plugin.SailPlay.App.Wpf.Models
                                                                                                      })
                                                                                          .ToList()
                                                                            );
+            SelectedModifiers = ModifiersItems.Sum(s => s.Count);
         }
         #endregion
 
@@ -166,9 +167,9 @@ namespace Plugin.SailPlay.App.Wpf.Models
                     var productGroup = _operationService.GetProductGroupById(item.ModifierGroup);
 
                     _editSession.AddOrderModifierItem(item.Count, product, productGroup, _order, _product);
-
-                    window.Close();
                 }
+
+                window.Close();
             }
         }
 
