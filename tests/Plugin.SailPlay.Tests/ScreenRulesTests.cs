@@ -108,6 +108,10 @@ namespace Plugin.Tests
                 model.AddModifier(item.Product.Id);
                 Assert.Equal(2, model.SelectedModifiers);
             }
+
+            model.RemoveModifier(items[0].Product.Id);
+            model.RemoveModifier(items[0].Product.Id);
+            Assert.Equal(1, model.SelectedModifiers);
         }
     }
 }

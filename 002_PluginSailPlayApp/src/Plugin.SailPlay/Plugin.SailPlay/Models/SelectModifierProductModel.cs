@@ -189,7 +189,13 @@ namespace Plugin.SailPlay.App.Wpf.Models
         public void RemoveModifier(object modifierId)
         {
             Guid.TryParse(modifierId.ToString(), out var id);
-            ModifiersItems.FirstOrDefault(q => q.Id == id).Count--;
+            var selectedModifier = ModifiersItems.FirstOrDefault(q => q.Id == id);
+
+            if (selectedModifier.Count > 0)
+            {
+                selectedModifier.Count--;
+            }
+
             SelectedModifiers = ModifiersItems.Sum(s => s.Count);
             ModifiersItems = new ObservableCollection<SelectedModifierItem>(ModifiersItems);
         }
