@@ -10,9 +10,9 @@ namespace Plugin.SailPlay.App.DependencyInjection.Controllers
 
         readonly NinjectModule Module;
 
-        public NinjectController(NinjectModule modul)
+        public NinjectController(NinjectModule module)
         {
-            Module = modul;
+            Module = module;
             ResetModule();
         }
 

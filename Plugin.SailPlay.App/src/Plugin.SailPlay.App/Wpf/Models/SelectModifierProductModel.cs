@@ -180,7 +180,7 @@ namespace Plugin.SailPlay.App.Wpf.Models
 
             if (selectedModifier?.Count < selectedModifier.MaxCount && SelectedModifiers < MaxModifiers)
             {
-                selectedModifier.Count = selectedModifier.Count = (selectedModifier.Count + 1);
+                selectedModifier.Count++;
                 SelectedModifiers = ModifiersItems.Sum(s => s.Count);
                 ModifiersItems = new ObservableCollection<SelectedModifierItem>(ModifiersItems);
             }

@@ -255,7 +255,7 @@ namespace Plugin.SailPlay.App.Wpf.ViewModels
         {
             get
             {
-                return FavoriteProductCollection != null && FavoriteProductCollection.Count > 0 ? false : true;
+                return FavoriteProductCollection == null || FavoriteProductCollection.Count == 0;
             }
         }
 
@@ -266,7 +266,7 @@ namespace Plugin.SailPlay.App.Wpf.ViewModels
         {
             get
             {
-                return BonusProductCollection != null && BonusProductCollection.Count > 0 ? false : true;
+                return BonusProductCollection == null || BonusProductCollection.Count == 0;
             }
         }
 
@@ -277,7 +277,7 @@ namespace Plugin.SailPlay.App.Wpf.ViewModels
         {
             get
             {
-                return RecommendationProductCollection != null && RecommendationProductCollection.Count > 0 ? false : true;
+                return RecommendationProductCollection == null || RecommendationProductCollection.Count == 0;
             }
         }
 
@@ -288,7 +288,7 @@ namespace Plugin.SailPlay.App.Wpf.ViewModels
         {
             get
             {
-                return PersonalActionCollection != null && PersonalActionCollection.Count > 0 ? false : true;
+                return PersonalActionCollection == null || PersonalActionCollection.Count == 0;
             }
         }
 
